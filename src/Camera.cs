@@ -173,6 +173,8 @@ namespace Mars.inPhoto.Wdm
 
         private void CameraDeviceVideoSourceError(object sender, VideoSourceErrorEventArgs eventArgs)
         {
+            // The watchdog stops with the error, so a lost camera is reported once.
+            timer.Stop();
             UnsubscribeFromCameraEvents();
             playingFinished(this, new Core.PlayingFinishedEventArgs {
                 Error = new MarsException(eventArgs.Description) });
