@@ -124,8 +124,8 @@ namespace Mars.inPhoto.Wdm
 
         private void CameraOnPlayingFinished(PlayingFinishedEventArgs eventArgs)
         {
-            // The device has already stopped and unsubscribed its own handlers, so the reference
-            // is dropped without disposing.
+            // The device has stopped, or was told to stop on an error, and unsubscribed its own
+            // handlers, so the reference is dropped without disposing.
             camera = null;
             if (eventArgs.Error == null) { OnCameraDisconnected(); return; }
             var message = string.Format("Camera error: {0}", eventArgs.Error.Message);
@@ -151,7 +151,7 @@ namespace Mars.inPhoto.Wdm
             // bitmap.
             if (!Directory.Exists(AppInfo.TempDir)) Directory.CreateDirectory(AppInfo.TempDir);
             var path = Path.Combine(AppInfo.TempDir, Path.GetRandomFileName());
-            captureimage.Save(path); captureimage.Dispose();
+            try { captureimage.Save(path); } finally { captureimage.Dispose(); }
             CaptureResult result = worker.ProcessCaptured(path, destination);
             OnCaptureCompleted(result);
             return false;

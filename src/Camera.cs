@@ -173,9 +173,11 @@ namespace Mars.inPhoto.Wdm
 
         private void CameraDeviceVideoSourceError(object sender, VideoSourceErrorEventArgs eventArgs)
         {
-            // The watchdog stops with the error, so a lost camera is reported once.
+            // The watchdog stops with the error, so a lost camera is reported once; the device is
+            // told to stop once unsubscribed, so it is no longer read and reports nothing more.
             timer.Stop();
             UnsubscribeFromCameraEvents();
+            cameraDevice.SignalToStop();
             playingFinished(this, new Core.PlayingFinishedEventArgs {
                 Error = new MarsException(eventArgs.Description) });
         }

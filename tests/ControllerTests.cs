@@ -66,10 +66,16 @@ namespace Tests
         {
             Connect("desk", Picture(Color.Gray));
 
-            File.Delete(Path.Combine(Folder, "desk.png"));
+            var desk = Path.Combine(Folder, "desk.png");
+            File.Move(desk, desk + ".lost");
 
             Assert.Equal("disconnected False Camera error: Camera device is disconnected", NextEvent());
             Assert.False(Controller.IsCameraConnected);
+            // The lost device has stopped: its file put back is not read (its access time stays).
+            File.SetLastAccessTime(desk + ".lost", new DateTime(2000, 1, 1));
+            File.Move(desk + ".lost", desk);
+            Thread.Sleep(500);
+            Assert.Equal(2000, File.GetLastAccessTime(desk).Year);
             Connect("door", Picture(Color.Gray));
             Thread.Sleep(1500);
             Assert.Empty(Events);
