@@ -81,7 +81,7 @@ namespace Mars.inPhoto.Wdm
         /// The frame is cloned so subscribers own a copy independent of the bitmap the worker keeps
         /// using.
         /// </summary>
-        private void WorkerNextFrame(Bitmap previewframe) { OnNextPreviewFrame((Bitmap) previewframe.Clone()); }
+        private void WorkerNextFrame(Bitmap previewFrame) { OnNextPreviewFrame((Bitmap) previewFrame.Clone()); }
 
         // подключаемся к камере
         public override void ConnectCamera(ICameraInfo cameraInfo)
@@ -138,20 +138,20 @@ namespace Mars.inPhoto.Wdm
             // Returns true when nothing was captured, false when a capture was processed and
             // reported.
             if (camera == null) { return true; }
-            Bitmap captureimage;
+            Bitmap captureImage;
             // The source frame is cloned under the worker lock so it cannot change or be disposed
             // while copied.
             lock (worker.SyncRoot) {
                 if (worker.LastResult == null ||
                     worker.LastResult.Source == null) return true;
-                captureimage = (Bitmap)worker.LastResult.Source.Clone();
+                captureImage = (Bitmap)worker.LastResult.Source.Clone();
             }
             if (ProtectionStatus.GuardantKey != null) GuardantCheck.HandleStrict();
             // The bitmap goes to a random temp file name; the worker receives the path, not the
             // bitmap.
             if (!Directory.Exists(AppInfo.TempDir)) Directory.CreateDirectory(AppInfo.TempDir);
             var path = Path.Combine(AppInfo.TempDir, Path.GetRandomFileName());
-            try { captureimage.Save(path); } finally { captureimage.Dispose(); }
+            try { captureImage.Save(path); } finally { captureImage.Dispose(); }
             CaptureResult result = worker.ProcessCaptured(path, destination);
             OnCaptureCompleted(result);
             return false;

@@ -23,8 +23,7 @@ namespace Mars.inPhoto.Wdm.Processors
             result.Face = result.Face.Scale(scale);
             var rect = ResizingUtils.StretchTo(currentSize, TargetSize);
             // The new bitmap replaces context.Preview; the old one is not disposed here.
-            var resized = new Bitmap(context.Preview, rect.Size);
-            context.Preview = resized;
+            context.Preview = new Bitmap(context.Preview, rect.Size);
         }
     }
 }
