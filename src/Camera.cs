@@ -101,50 +101,11 @@ namespace Mars.inPhoto.Wdm
         /// <summary>
         /// Starts with an empty delegate so raising the event never needs a null check.
         /// </summary>
-        private EventHandler<Core.NewFrameEventArgs> newFrame = (s, e) => { };
-        public event EventHandler<Core.NewFrameEventArgs> NewFrame
-        {
-            // Lock-free add: retries until no other thread replaced the delegate between reading
-            // and swapping.
-            add { EventHandler<Core.NewFrameEventArgs> handler = newFrame, snapshot;
-                do { snapshot = handler; var updated = (EventHandler<Core.NewFrameEventArgs>) Delegate.Combine(snapshot, value);
-                    handler = Interlocked.CompareExchange(ref newFrame, updated, snapshot);
-                } while (handler != snapshot); }
-            // Lock-free remove with the same retry rule as add.
-            remove {            
-                EventHandler<Core.NewFrameEventArgs> handler = newFrame, snapshot;
-                do { snapshot = handler; var updated = (EventHandler<Core.NewFrameEventArgs>) Delegate.Remove(snapshot, value);
-                    handler = Interlocked.CompareExchange(ref newFrame, updated, snapshot);
-                } while (handler != snapshot); }
-        }
+        public event EventHandler<Core.NewFrameEventArgs> NewFrame = (s, e) => { };
 
-        private EventHandler<Core.PlayingStartedEventArgs> playingStarted = (s, e) => { };
-        public event EventHandler<Core.PlayingStartedEventArgs> PlayingStarted
-        {
-            add { EventHandler<Core.PlayingStartedEventArgs> handler = playingStarted, snapshot;
-                do { snapshot = handler; var updated = (EventHandler<Core.PlayingStartedEventArgs>) Delegate.Combine(snapshot, value);
-                    handler = Interlocked.CompareExchange(ref playingStarted, updated, snapshot);
-                } while (handler != snapshot); }
-            remove {            
-                EventHandler<Core.PlayingStartedEventArgs> handler = playingStarted, snapshot;
-                do { snapshot = handler; var updated = (EventHandler<Core.PlayingStartedEventArgs>) Delegate.Remove(snapshot, value);
-                    handler = Interlocked.CompareExchange(ref playingStarted, updated, snapshot);
-                } while (handler != snapshot); }
-        }
+        public event EventHandler<Core.PlayingStartedEventArgs> PlayingStarted = (s, e) => { };
 
-        private EventHandler<Core.PlayingFinishedEventArgs> playingFinished = (s, e) => { };
-        public event EventHandler<Core.PlayingFinishedEventArgs> PlayingFinished
-        {
-            add { EventHandler<Core.PlayingFinishedEventArgs> handler = playingFinished, snapshot;
-                do { snapshot = handler; var updated = (EventHandler<Core.PlayingFinishedEventArgs>) Delegate.Combine(snapshot, value);
-                    handler = Interlocked.CompareExchange(ref playingFinished, updated, snapshot);
-                } while (handler != snapshot); }
-            remove {            
-                EventHandler<Core.PlayingFinishedEventArgs> handler = playingFinished, snapshot;
-                do { snapshot = handler; var updated = (EventHandler<Core.PlayingFinishedEventArgs>) Delegate.Remove(snapshot, value);
-                    handler = Interlocked.CompareExchange(ref playingFinished, updated, snapshot);
-                } while (handler != snapshot); }
-        }
+        public event EventHandler<Core.PlayingFinishedEventArgs> PlayingFinished = (s, e) => { };
 
         // вызов обработчика события при захвате камерой первого кадра
         private void CameraDevicePlayingStarted(object sender, AForge.Video.PlayingStartedEventArgs eventArgs)
@@ -152,7 +113,7 @@ namespace Mars.inPhoto.Wdm
             // Size and bit depth are taken from the first frame so callers can size the preview.
             LastFrameSize = eventArgs.FrameSize;
             LastBpp = eventArgs.BitsPerPixel;
-            playingStarted(this, new Core.PlayingStartedEventArgs());
+            PlayingStarted(this, new Core.PlayingStartedEventArgs());
         }
 
         // остановка работы камеры
@@ -161,14 +122,14 @@ namespace Mars.inPhoto.Wdm
             // Handlers are removed before reporting, so no further frames or errors arrive
             // afterwards.
             UnsubscribeFromCameraEvents();
-            playingFinished(this, new Core.PlayingFinishedEventArgs());
+            PlayingFinished(this, new Core.PlayingFinishedEventArgs());
         }
 
         // обработчик события получения нового кадра
         private void CameraDeviceOnNewFrame(object sender, AForge.Video.NewFrameEventArgs eventArgs)
         {
             // While paused, frames are still received from the device but dropped here.
-            if (!paused) newFrame(this, new Core.NewFrameEventArgs {Frame = eventArgs.Frame});
+            if (!paused) NewFrame(this, new Core.NewFrameEventArgs {Frame = eventArgs.Frame});
         }
 
         private void CameraDeviceVideoSourceError(object sender, VideoSourceErrorEventArgs eventArgs)
@@ -178,7 +139,7 @@ namespace Mars.inPhoto.Wdm
             timer.Stop();
             UnsubscribeFromCameraEvents();
             cameraDevice.SignalToStop();
-            playingFinished(this, new Core.PlayingFinishedEventArgs {
+            PlayingFinished(this, new Core.PlayingFinishedEventArgs {
                 Error = new MarsException(eventArgs.Description) });
         }
 
