@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Threading;
 using AForge.Video;
 using AForge.Video.DirectShow;
 using Mars.Common.Exceptions;
